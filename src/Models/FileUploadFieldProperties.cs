@@ -1,0 +1,7 @@
+namespace CourseRegistration.Models
+{
+	public class FileUploadFieldProperties
+	{
+		public int Width { get; set; }
+	}
+}

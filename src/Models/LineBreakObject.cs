@@ -1,0 +1,8 @@
+using System.Web;
+
+namespace CourseRegistration.Models
+{
+    public class LineBreakObject : StaticFormObjectBase<LineBreakObjectProperties>
+    {
+    }
+}
