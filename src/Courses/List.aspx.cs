@@ -176,7 +176,7 @@ namespace CourseRegistration.Courses
 					// Parameters are cleared after every call because one command object is reused
 					// for each fetch and save.
 					cmd.Parameters.Clear();
-          form = Form.FetchById(cmd, course.RegistrationForm.Id.Value);
+          form = Models.Form.FetchById(cmd, course.RegistrationForm.Id.Value);
 					cmd.Parameters.Clear();
 
           Course duplicateCourse = new Course();
@@ -244,7 +244,7 @@ namespace CourseRegistration.Courses
 				{
 					course = Course.FetchById(cmd, courseId.Value);
 					cmd.Parameters.Clear();
-					form = Form.FetchById(cmd, course.RegistrationForm.Id.Value);
+					form = Models.Form.FetchById(cmd, course.RegistrationForm.Id.Value);
 					cmd.Parameters.Clear();
 
 					// Order matters: submissions go first, then the form, then the course, so no

@@ -40,7 +40,7 @@ namespace CourseRegistration.Forms
                 connection.Open();
                 using (SqlCommand command = new SqlCommand(string.Empty, connection))
                 {
-                    form = Form.FetchById(command, formId.Value);
+                    form = Models.Form.FetchById(command, formId.Value);
                     command.Parameters.Clear();
                 }
             }

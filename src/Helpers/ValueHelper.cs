@@ -7,7 +7,7 @@ namespace CourseRegistration.Helpers
     /// Converts between .NET values, SQL literals, ADO.NET parameter values and strings. A null or
     /// empty input maps to NULL or DBNull.
     /// </summary>
-    public class ValueHelper
+    public static class ValueHelper
     {
         public static String ToSqlString(Int32? value)
         {
@@ -70,7 +70,7 @@ namespace CourseRegistration.Helpers
             }
         }
 
-        public static Object ToDbInt(Int32? value)
+        public static Object ToDbInt(this Int32? value)
         {
             if (value.HasValue)
             {
@@ -102,7 +102,7 @@ namespace CourseRegistration.Helpers
         /// <summary>
         /// Empty strings are stored as NULL, just like null.
         /// </summary>
-        public static Object ToDbString(String value)
+        public static Object ToDbString(this String value)
         {
             if (!String.IsNullOrEmpty(value))
             {

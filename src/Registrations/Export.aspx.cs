@@ -50,7 +50,7 @@ namespace CourseRegistration.Registrations
                     // follows dereferences it.
                     if (submissions.Count > 0)
                     {
-                        form = Form.FetchById(command, submissions[0].FormId.Value);
+                        form = Models.Form.FetchById(command, submissions[0].FormId.Value);
                     }
                     command.Parameters.Clear();
                 }

@@ -101,7 +101,7 @@ namespace CourseRegistration.Registrations
 				conn.Open();
 				using (SqlCommand cmd = new SqlCommand(string.Empty, conn))
 				{
-					form = Form.FetchById(cmd, this.formId.Value);
+					form = Models.Form.FetchById(cmd, this.formId.Value);
 					cmd.Parameters.Clear();
 					submissions = Submission.FetchAllForForm(cmd, form.Id.Value);
 					cmd.Parameters.Clear();

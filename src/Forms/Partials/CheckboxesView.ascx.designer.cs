@@ -1,0 +1,7 @@
+namespace CourseRegistration.Forms.Partials
+{
+    public partial class CheckboxesView
+    {
+        protected global::System.Web.UI.WebControls.PlaceHolder phField;
+    }
+}
