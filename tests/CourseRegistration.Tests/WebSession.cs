@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+
+namespace CourseRegistration.Tests
+{
+    /// <summary>
+    /// A browser for the running site: keeps the cookie, follows redirects and posts a page back
+    /// with its hidden fields. Controls are named by their ID; the full posted name is looked up
+    /// in the last page.
+    /// </summary>
+    public class WebSession
+    {
+        public const string Site = "http://127.0.0.1:8080";
+
+        private readonly HttpClient client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() });
+
+        public string Html { get; private set; }
+        public string Path { get; private set; }
+
+        public string Get(string path)
+        {
+            return Read(client.GetAsync(Site + path).Result);
+        }
+
+        /// <summary>
+        /// Posts the last page back; an empty value leaves a field out, as an unchecked box is.
+        /// </summary>
+        public string PostBack(IDictionary<string, string> fields, string fileField = null, string fileName = null, byte[] file = null)
+        {
+            MultipartFormDataContent content = new MultipartFormDataContent();
+            Dictionary<string, string> values = new Dictionary<string, string>();
+            foreach (Match hidden in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>"))
+            {
+                values[Attribute(hidden.Value, "name")] = WebUtility.HtmlDecode(Attribute(hidden.Value, "value"));
+            }
+            foreach (KeyValuePair<string, string> field in fields)
+            {
+                values[Name(field.Key)] = field.Value;
+            }
+            foreach (KeyValuePair<string, string> value in values)
+            {
+                if (!string.IsNullOrEmpty(value.Value)) content.Add(new StringContent(value.Value), value.Key);
+            }
+            if (file != null)
+            {
+                content.Add(new ByteArrayContent(file), Name(fileField), fileName);
+            }
+            return Read(client.PostAsync(Site + Action(), content).Result);
+        }
+
+        public string Post(string path, IDictionary<string, string> fields)
+        {
+            return Read(client.PostAsync(Site + path, new FormUrlEncodedContent(fields)).Result);
+        }
+
+        /// <summary>
+        /// The posted name of the control whose name ends in the given ID.
+        /// </summary>
+        public string Name(string id)
+        {
+            Match match = Regex.Match(Html, "name=\"([^\"]*\\$" + Regex.Escape(id) + "|" + Regex.Escape(id) + ")\"");
+            if (!match.Success) throw new InvalidOperationException("No control " + id + " on " + Path);
+            return match.Groups[1].Value;
+        }
+
+        private string Action()
+        {
+            string action = WebUtility.HtmlDecode(Attribute(Regex.Match(Html, "<form[^>]*>").Value, "action"));
+            return action.StartsWith("/") ? action : Path.Substring(0, Path.LastIndexOf('/') + 1) + action.TrimStart('.', '/');
+        }
+
+        private static string Attribute(string tag, string name)
+        {
+            return Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"").Groups[1].Value;
+        }
+
+        private string Read(HttpResponseMessage response)
+        {
+            Html = response.Content.ReadAsStringAsync().Result;
+            Path = response.RequestMessage.RequestUri.PathAndQuery;
+            return Html;
+        }
+    }
+}
