@@ -49,6 +49,7 @@ wait_for_port() {
 
 start sqlserver dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll 1433 src/App_Data/CourseRegistration.db src/App_Data/Schema.sql
 start smtp /usr/bin/python3 -u -m aiosmtpd -n -l 127.0.0.1:25
+start authservice python3 stubs/AuthService/authservice.py 8081
 (cd src && MONO_IOMAP=all LD_LIBRARY_PATH="$root/stubs/logon" start fastcgi fastcgi-mono-server4 "/applications=/:$root/src" /socket=tcp:127.0.0.1:9000)
 
 cat > "$run/nginx.conf" <<CONF
@@ -76,6 +77,7 @@ nginx -c "$run/nginx.conf"
 
 wait_for_port 1433
 wait_for_port 25
+wait_for_port 8081
 wait_for_port 9000
 wait_for_port 8080
 echo "CourseRegistration ($environment) is at http://127.0.0.1:8080/Login.aspx"

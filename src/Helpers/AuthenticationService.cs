@@ -19,7 +19,7 @@ namespace CourseRegistration.Helpers {
         private System.Threading.SendOrPostCallback AuthenticateOperationCompleted;
         
         public AuthenticationService() {
-            this.Url = "https://webapi.medcenter.example/Infra_AuthenticationService";
+            this.Url = System.Configuration.ConfigurationManager.AppSettings["AuthenticationServiceUrl"] ?? "https://webapi.medcenter.example/Infra_AuthenticationService";
         }
         
         public event AuthenticateCompletedEventHandler AuthenticateCompleted;
