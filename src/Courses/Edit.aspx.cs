@@ -55,8 +55,8 @@ namespace CourseRegistration.Courses
 
         protected void PreviewCourseHandler(Object sender, EventArgs e)
         {
-            // Saves first so the preview shows the current edits. For a new course, courseId stays
-            // null, so each preview click inserts another course and form.
+            // Saves first so the preview shows the current edits. A new course keeps its id in
+            // hfCourseId, so a second click updates it and the launcher opens its listing.
             SaveCourse();
             phPreviewLauncher.Visible = true;
         }
@@ -107,6 +107,7 @@ namespace CourseRegistration.Courses
                 {
                     Course course = null;
                     Form form = null;
+                    courseId = courseId ?? ValueHelper.ToNullableInt(hfCourseId.Value);
                     if (courseId.HasValue)
                     {
                         course = Course.FetchById(command, courseId.Value);
@@ -134,6 +135,7 @@ namespace CourseRegistration.Courses
                     // and the form's CourseId need.
                     course.Save(command);
                     command.Parameters.Clear();
+                    hfCourseId.Value = course.Id.Value.ToString();
 
                     if (fuBannerImage.HasFile)
                     {

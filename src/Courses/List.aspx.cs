@@ -132,7 +132,7 @@ namespace CourseRegistration.Courses
 			HyperLink hlCourseName = (HyperLink)e.Item.FindControl("hlCourseName");
 			hlCourseName.Text = course.Name;
 			// Id.Value throws if a bound course has no id.
-			hlCourseName.NavigateUrl = PageHelper.WebRoot(this) + "/Listing.aspx?courseId=" + course.Id.Value.ToString();
+			hlCourseName.NavigateUrl = PageHelper.WebRoot(this) + "/Courses/Listing.aspx?courseId=" + course.Id.Value.ToString();
 
 			Literal ltrDateAndTime = (Literal)e.Item.FindControl("ltrDateAndTime");
 			ltrDateAndTime.Text = course.DateAndTime;

@@ -77,7 +77,7 @@ namespace CourseRegistration.Helpers
         private static string GetFilePath(string bucketName, string fileName)
         {
             string root = System.Configuration.ConfigurationManager.AppSettings["ContentFolderRootPath"];
-            return string.Format("{0}\\{1}\\{2}", root, bucketName, fileName);
+            return Path.Combine(root, bucketName, fileName);
         }
 
         private static string GetFileUrl(string bucketName, string fileName)

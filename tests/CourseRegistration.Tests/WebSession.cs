@@ -38,7 +38,7 @@ namespace CourseRegistration.Tests
             }
             foreach (KeyValuePair<string, string> field in fields)
             {
-                values[Name(field.Key)] = field.Value;
+                values[field.Key.StartsWith("__") || field.Key.Contains("$") ? field.Key : Name(field.Key)] = field.Value;
             }
             foreach (KeyValuePair<string, string> value in values)
             {
@@ -57,13 +57,23 @@ namespace CourseRegistration.Tests
         }
 
         /// <summary>
-        /// The posted name of the control whose name ends in the given ID.
+        /// The posted name of the first control whose name ends in the given ID, after the given
+        /// text where one is given (a repeater row's own button).
         /// </summary>
-        public string Name(string id)
+        public string Name(string id, string after = null)
         {
-            Match match = Regex.Match(Html, "name=\"([^\"]*\\$" + Regex.Escape(id) + "|" + Regex.Escape(id) + ")\"");
-            if (!match.Success) throw new InvalidOperationException("No control " + id + " on " + Path);
+            int start = after == null ? 0 : Html.IndexOf(after, StringComparison.Ordinal);
+            Match match = new Regex("(?:name=\"|__doPostBack\\(&#39;)([^\"&]*\\$" + Regex.Escape(id) + "|" + Regex.Escape(id) + ")[\"&]").Match(Html, Math.Max(start, 0));
+            if (start < 0 || !match.Success) throw new InvalidOperationException("No control " + id + " on " + Path);
             return match.Groups[1].Value;
+        }
+
+        /// <summary>
+        /// Clicks a link button, which posts the page back with its name as the event target.
+        /// </summary>
+        public string Click(string id, string after = null)
+        {
+            return PostBack(new Dictionary<string, string> { { "__EVENTTARGET", Name(id, after) } });
         }
 
         private string Action()
