@@ -59,12 +59,29 @@ namespace CourseRegistration.Helpers
 
             int ch = 0;
             int level = 0;
+            bool inString = false;
+            bool escaped = false;
             StringBuilder chars = new StringBuilder();
 
-            // Braces inside JSON strings are counted too, so a label containing "{" or "}" shifts
-            // the split.
+            // Braces inside JSON strings are not counted, so a label containing "{" or "}" keeps
+            // the split; only an unescaped quote ends a string.
             while ((ch = sr.Read()) >= 0)
             {
+                if (inString)
+                {
+                    if (escaped) escaped = false;
+                    else if (ch == '\\') escaped = true;
+                    else if (ch == '"') inString = false;
+
+                    if (level > 0) chars.Append((char)ch);
+                    continue;
+                }
+
+                if (ch == '"')
+                {
+                    inString = true;
+                }
+
                 if (ch == '{')
                 {
                     level++;

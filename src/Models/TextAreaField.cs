@@ -26,7 +26,8 @@ namespace CourseRegistration.Models
             writer.WriteAttributeString("id", "Field" + this.Id.ToString());
             writer.WriteAttributeString("disabled", "true");
             writer.WriteAttributeString("style", string.Format("width: {0}px; height: {1}px;", Properties.Width, Properties.Height));
-            writer.WriteEndElement();
+            // A full end tag, since HTML reads "<textarea />" as an open text area.
+            writer.WriteFullEndElement();
 
             // Flush is needed so the buffered element reaches the StringBuilder before it is read.
             writer.Flush();

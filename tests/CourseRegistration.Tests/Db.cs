@@ -49,6 +49,22 @@ namespace CourseRegistration.Tests
             });
         }
 
+        /// <summary>
+        /// The nine blocks of NineBlocks.json, saved into the course's form through
+        /// Forms/Build.aspx as its script posts them.
+        /// </summary>
+        public static Form BuildNineBlockForm(WebSession session, Course course)
+        {
+            int formId = course.RegistrationForm.Id.Value;
+            session.Get("/Forms/Build.aspx?formId=" + formId);
+            string blocks = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NineBlocks.json")).Replace("\"formId\": 0", "\"formId\": " + formId);
+            session.PostBack(new System.Collections.Generic.Dictionary<string, string>
+            {
+                { "hfFormObjectsJson", blocks }, { "hfLastFormScopeUniqueId", "15" }, { "btnSaveForm", "Save" }
+            });
+            return Run(command => Form.FetchById(command, formId));
+        }
+
         public static Course FindCourse(string name)
         {
             return Run(command => Course.FetchAll(command).Find(x => x.Name == name));
