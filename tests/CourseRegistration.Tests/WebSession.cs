@@ -19,6 +19,7 @@ namespace CourseRegistration.Tests
 
         public string Html { get; private set; }
         public string Path { get; private set; }
+        public string ContentType { get; private set; }
 
         public string Get(string path)
         {
@@ -26,16 +27,32 @@ namespace CourseRegistration.Tests
         }
 
         /// <summary>
-        /// Posts the last page back; an empty value leaves a field out, as an unchecked box is.
+        /// Posts the last page back with its fields, as a browser does; a given empty value leaves
+        /// a field out, as an unchecked box is.
         /// </summary>
         public string PostBack(IDictionary<string, string> fields, string fileField = null, string fileName = null, byte[] file = null)
         {
             MultipartFormDataContent content = new MultipartFormDataContent();
             Dictionary<string, string> values = new Dictionary<string, string>();
-            foreach (Match hidden in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>"))
+            foreach (Match input in Regex.Matches(Html, "<input[^>]*>"))
             {
-                values[Attribute(hidden.Value, "name")] = WebUtility.HtmlDecode(Attribute(hidden.Value, "value"));
+                string type = Attribute(input.Value, "type");
+                bool notChecked = (type == "checkbox" || type == "radio") && Attribute(input.Value, "checked").Length == 0;
+                if (type == "submit" || type == "file" || notChecked || Attribute(input.Value, "disabled").Length > 0) continue;
+                string value = WebUtility.HtmlDecode(Attribute(input.Value, "value"));
+                values[Attribute(input.Value, "name")] = value.Length == 0 && type == "checkbox" ? "on" : value;
             }
+            foreach (Match area in Regex.Matches(Html, "<textarea[^>]*\\sname=\"([^\"]*)\"[^>]*>([^<]*)</textarea>"))
+            {
+                values[area.Groups[1].Value] = WebUtility.HtmlDecode(area.Groups[2].Value).TrimStart('\r', '\n');
+            }
+            foreach (Match select in Regex.Matches(Html, "<select[^>]*\\sname=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
+            {
+                Match option = Regex.Match(select.Groups[2].Value, "<option[^>]*selected[^>]*>");
+                if (!option.Success) option = Regex.Match(select.Groups[2].Value, "<option[^>]*>");
+                values[select.Groups[1].Value] = WebUtility.HtmlDecode(Attribute(option.Value, "value"));
+            }
+            values.Remove("");
             foreach (KeyValuePair<string, string> field in fields)
             {
                 values[field.Key.StartsWith("__") || field.Key.Contains("$") ? field.Key : Name(field.Key)] = field.Value;
@@ -91,6 +108,7 @@ namespace CourseRegistration.Tests
         {
             Html = response.Content.ReadAsStringAsync().Result;
             Path = response.RequestMessage.RequestUri.PathAndQuery;
+            ContentType = response.Content.Headers.ContentType.MediaType;
             return Html;
         }
     }
