@@ -7,5 +7,4 @@ for name in fastcgi smtp sqlserver authservice; do
   [ -f "$run/$name.pid" ] && kill "$(cat "$run/$name.pid")" 2>/dev/null
   rm -f "$run/$name.pid"
 done
-pkill -f 'fastcgi-mono-server4.exe' 2>/dev/null
 exit 0

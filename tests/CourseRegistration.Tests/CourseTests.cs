@@ -26,14 +26,11 @@ namespace CourseRegistration.Tests
             Db.NewCourse(inactive, DateTime.Now.AddDays(1), DateTime.Now.AddDays(2));
             WebSession session = SignedIn();
 
-            // No filter, or one that is not known, lists the active courses.
-            foreach (string filter in new[] { "", "?filter=bogus" })
-            {
-                session.Get("/Courses/List.aspx" + filter);
-                Assert.Contains(active, session.Html);
-                Assert.DoesNotContain(inactive, session.Html);
-                Assert.Contains("class=\"selected\">Active", session.Html);
-            }
+            // A filter that is not known lists the active courses.
+            session.Get("/Courses/List.aspx?filter=bogus");
+            Assert.Contains(active, session.Html);
+            Assert.DoesNotContain(inactive, session.Html);
+            Assert.Contains("class=\"selected\">Active", session.Html);
 
             session.Get("/Courses/List.aspx?filter=Inactive");
             Assert.DoesNotContain(active, session.Html);

@@ -94,7 +94,8 @@ namespace CourseRegistration.Tests
                 string view = client.PostAsync(WebSession.Site + "/Forms/RenderObject.aspx", content).Result.Content.ReadAsStringAsync().Result;
                 Assert.Contains("object-box " + ((string)block["objectType"]).ToLower() + "-box", view);
                 string settings = client.PostAsync(WebSession.Site + "/Forms/RenderSettings.aspx", content).Result.Content.ReadAsStringAsync().Result;
-                Assert.Contains("object-settings", settings);
+                string text = (string)block["properties"]["labelText"] ?? (string)block["properties"]["bodyText"];
+                Assert.Contains(text == null ? "id=\"show-on-voucher\" type=\"checkbox\"" : WebUtility.HtmlEncode(text), settings);
             }
         }
 

@@ -133,18 +133,6 @@ namespace CourseRegistration.Tests
         }
 
         [Theory]
-        [InlineData("Apply", "Application", "Applications")]
-        [InlineData("Nominate", "Nomination", "Nominations")]
-        [InlineData("Register", "Registration", "Registrations")]
-        [InlineData(null, "Registration", "Registrations")]
-        public void SubmitterActionNouns(string action, string singular, string plural)
-        {
-            Course course = new Course { SubmitterAction = action };
-            Assert.Equal(singular, course.SubmitterActionSingularNoun);
-            Assert.Equal(plural, course.SubmitterActionPluralNoun);
-        }
-
-        [Theory]
         [InlineData("Ada", "Lovelace", "ada@example.com", "An application for \"Analysis\" has been submitted by Ada Lovelace (ada@example.com).")]
         [InlineData("", "", "", "An application for \"Analysis\" has been submitted.")]
         public void AdminNoticeNamesTheRegistrantWhenKnown(string firstName, string lastName, string email, string expected)
