@@ -1,1 +1,1 @@
-<%@ Page Language="C#" Inherits="CourseRegistration.Forms.RenderObject" EnableViewState="false" %>
+<%@ Page Language="C#" Inherits="CourseRegistration.Forms.RenderObject" EnableViewState="false" EnableSessionState="false" %>

@@ -1,1 +1,1 @@
-<%@ Page Language="C#" Inherits="CourseRegistration.Forms.RenderSettings" EnableViewState="false" %>
+<%@ Page Language="C#" Inherits="CourseRegistration.Forms.RenderSettings" EnableViewState="false" EnableSessionState="false" %>

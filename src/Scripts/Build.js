@@ -13,6 +13,7 @@
     var list = document.getElementById('form-objects');
     var settings = document.getElementById('object-settings');
     var selected = null;
+    var boxes = new Map();
 
     // Every new field, choice and column takes the next form-scope id.
     function nextId() {
@@ -33,6 +34,7 @@
         request.setRequestHeader('Content-Type', 'application/x-www-form-urlencoded');
         request.onload = function () { done(request.responseText); };
         request.send('formObject=' + encodeURIComponent(JSON.stringify(formObject)));
+        return request;
     }
 
     function formatting() { return { bold: false, italics: false, underline: false }; }
@@ -83,28 +85,43 @@
         LineBreak: function () { return { properties: { showOnVoucher: false } }; }
     };
 
+    // Each block keeps its box, and the box its markup until the new markup arrives, so nothing
+    // moves under the pointer between a settings change and the click that follows it.
     function render() {
         store();
-        list.innerHTML = '';
-        objects.forEach(function (formObject, index) {
-            var box = document.createElement('div');
-            box.className = formObject === selected ? 'form-object form-object-selected' : 'form-object';
-            var tools = document.createElement('div');
-            tools.className = 'form-object-tools';
-            [['Edit', function () { select(formObject); }], ['Up', function () { move(index, -1); }],
-             ['Down', function () { move(index, 1); }], ['Remove', function () { remove(index); }]].forEach(function (tool) {
-                var button = document.createElement('button');
-                button.type = 'button';
-                button.textContent = tool[0];
-                button.onclick = tool[1];
-                tools.appendChild(button);
-            });
-            var content = document.createElement('div');
-            box.appendChild(tools);
-            box.appendChild(content);
-            list.appendChild(box);
-            post('RenderObject.aspx', formObject, function (html) { content.innerHTML = html; });
+        boxes.forEach(function (box, formObject) {
+            if (objects.indexOf(formObject) < 0) {
+                list.removeChild(box);
+                boxes.delete(formObject);
+            }
         });
+        objects.forEach(function (formObject, index) {
+            var box = boxes.get(formObject) || newBox(formObject);
+            box.className = formObject === selected ? 'form-object form-object-selected' : 'form-object';
+            if (list.children[index] !== box) list.insertBefore(box, list.children[index] || null);
+            var request = box.request = post('RenderObject.aspx', formObject, function (html) {
+                if (box.request === request) box.lastChild.innerHTML = html;
+            });
+        });
+    }
+
+    function newBox(formObject) {
+        var box = document.createElement('div');
+        var tools = document.createElement('div');
+        tools.className = 'form-object-tools';
+        function index() { return objects.indexOf(formObject); }
+        [['Edit', function () { select(formObject); }], ['Up', function () { move(index(), -1); }],
+         ['Down', function () { move(index(), 1); }], ['Remove', function () { remove(index()); }]].forEach(function (tool) {
+            var button = document.createElement('button');
+            button.type = 'button';
+            button.textContent = tool[0];
+            button.onclick = tool[1];
+            tools.appendChild(button);
+        });
+        box.appendChild(tools);
+        box.appendChild(document.createElement('div'));
+        boxes.set(formObject, box);
+        return box;
     }
 
     function add(objectType) {
