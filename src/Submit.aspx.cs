@@ -237,6 +237,17 @@ namespace CourseRegistration
             }
             else
             {
+                // The row saved above for the attachment names is removed, so a failed attempt
+                // leaves no empty registration behind.
+                using (SqlConnection conn = new SqlConnection(Helpers.DbHelper.ConnectionString()))
+                {
+                    conn.Open();
+                    using (SqlCommand cmd = new SqlCommand(string.Empty, conn))
+                    {
+                        sub.Delete(cmd);
+                    }
+                }
+
                 this.phValidationErrorMessage.Visible = true;
             }
         }

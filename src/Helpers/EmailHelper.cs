@@ -23,12 +23,14 @@ namespace CourseRegistration.Helpers
                 var smtpLogin = ConfigurationManager.AppSettings["SmtpLogin"];
                 var smtpPassword = ConfigurationManager.AppSettings["SmtpPassword"];
 
-                SmtpClient smtp = new SmtpClient(smtpAddress, 25);
-                NetworkCredential myNetworkCredential = new NetworkCredential(smtpLogin, smtpPassword);
-                smtp.Credentials = myNetworkCredential;
+                using (SmtpClient smtp = new SmtpClient(smtpAddress, 25))
+                {
+                    NetworkCredential myNetworkCredential = new NetworkCredential(smtpLogin, smtpPassword);
+                    smtp.Credentials = myNetworkCredential;
 
 
-                smtp.Send(mail);
+                    smtp.Send(mail);
+                }
             }
         }
     }

@@ -59,17 +59,22 @@ namespace CourseRegistration.Helpers
 
             Impersonator impersonator = new Impersonator(ConfigurationManager.AppSettings["ImpersonatorDomain"], ConfigurationManager.AppSettings["ImpersonatorLogin"], ConfigurationManager.AppSettings["ImpersonatorPassword"], sessionType);
             impersonator.Impersonate();
-            FileStream fileStream = File.Open(filePath, FileMode.Create, FileAccess.Write);
-
-            byte[] buffer = new byte[1024];
-            int bytesRead = 0;
-            while ((bytesRead = fileContents.Read(buffer, 0, 1024)) > 0)
+            try
             {
-                fileStream.Write(buffer, 0, bytesRead);
+                using (FileStream fileStream = File.Open(filePath, FileMode.Create, FileAccess.Write))
+                {
+                    byte[] buffer = new byte[1024];
+                    int bytesRead = 0;
+                    while ((bytesRead = fileContents.Read(buffer, 0, 1024)) > 0)
+                    {
+                        fileStream.Write(buffer, 0, bytesRead);
+                    }
+                }
             }
-
-            fileStream.Close();
-            impersonator.Undo();
+            finally
+            {
+                impersonator.Undo();
+            }
 
             return fileName;
         }

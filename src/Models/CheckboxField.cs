@@ -18,7 +18,7 @@ namespace CourseRegistration.Models
 
             writer.WriteStartElement("input");
             writer.WriteAttributeString("type", "checkbox");
-            writer.WriteAttributeString("id", this.Id.ToString());
+            writer.WriteAttributeString("id", "Field" + this.Id.ToString());
             writer.WriteAttributeString("disabled", "true");
             writer.WriteEndElement();
 

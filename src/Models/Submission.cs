@@ -664,8 +664,8 @@ namespace CourseRegistration.Models
                 sql.Append("    @boolValue" + counter + ", ");
                 sql.Append("    @dateTimeValue" + counter + ") ");
 
-                command.Parameters.Add("@fieldId" + counter, System.Data.SqlDbType.Int).Value = value.FieldId;
-                command.Parameters.Add("@objectId" + counter, System.Data.SqlDbType.Int).Value = value.ObjectId;
+                command.Parameters.Add("@fieldId" + counter, System.Data.SqlDbType.Int).Value = ValueHelper.ToDbInt(value.FieldId);
+                command.Parameters.Add("@objectId" + counter, System.Data.SqlDbType.Int).Value = ValueHelper.ToDbInt(value.ObjectId);
                 command.Parameters.Add("@intValue" + counter, System.Data.SqlDbType.Int).Value = ValueHelper.ToDbInt(value.IntValue);
                 // The answer text is sent as NText, so its length is not limited by a declared
                 // size.

@@ -11,7 +11,7 @@ namespace CourseRegistration.Registrations
 {
     public partial class Export : Page
     {
-        private Form form = null;
+        private Form form = new Form();
         private List<int> submissionIds;
         private List<Submission> submissions;
 
@@ -46,8 +46,8 @@ namespace CourseRegistration.Registrations
                     // previous query are cleared first.
                     command.Parameters.Clear();
 
-                    // With no matching submissions the form stays null, and the header loop that
-                    // follows dereferences it.
+                    // With no matching submissions the form stays empty, so only the fixed
+                    // columns are written.
                     if (submissions.Count > 0)
                     {
                         form = Models.Form.FetchById(command, submissions[0].FormId.Value);
@@ -351,7 +351,7 @@ namespace CourseRegistration.Registrations
         private void WriteStringColumn(HtmlTextWriter writer, string value)
         {
             writer.RenderBeginTag(HtmlTextWriterTag.Td);
-            writer.WriteEncodedText(value);
+            writer.WriteEncodedText(value ?? string.Empty);
             writer.RenderEndTag();
         }
 

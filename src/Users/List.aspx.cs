@@ -3,6 +3,7 @@ using CourseRegistration.Models;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 
@@ -86,7 +87,7 @@ namespace CourseRegistration.Users
             User user = (User)e.Item.DataItem;
 
             Literal ltrDisplayName = (Literal)e.Item.FindControl("ltrDisplayName");
-            ltrDisplayName.Text = string.Format("{0}, {1}", user.LastName, user.FirstName);
+            ltrDisplayName.Text = HttpUtility.HtmlEncode(string.Format("{0}, {1}", user.LastName, user.FirstName));
 
             HyperLink hlEdit = (HyperLink)e.Item.FindControl("hlEdit");
             hlEdit.Text = "Edit";

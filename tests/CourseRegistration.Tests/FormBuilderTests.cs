@@ -97,6 +97,11 @@ namespace CourseRegistration.Tests
                 string text = (string)block["properties"]["labelText"] ?? (string)block["properties"]["bodyText"];
                 Assert.Contains(text == null ? "id=\"show-on-voucher\" type=\"checkbox\"" : WebUtility.HtmlEncode(text), settings);
             }
+
+            JToken table = JArray.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NineBlocks.json")))[5];
+            table["properties"]["columns"][1]["title"] = "Age <i>years</i>";
+            FormUrlEncodedContent tableContent = new FormUrlEncodedContent(new Dictionary<string, string> { { "formObject", table.ToString() } });
+            Assert.Contains("<th>Age &lt;i&gt;years&lt;/i&gt;</th>", client.PostAsync(WebSession.Site + "/Forms/RenderObject.aspx", tableContent).Result.Content.ReadAsStringAsync().Result);
         }
 
         [Fact]

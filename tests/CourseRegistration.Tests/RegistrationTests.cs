@@ -169,6 +169,10 @@ namespace CourseRegistration.Tests
             Assert.Contains("/Content/Attachments/9-15.pdf", cells[11]);
             Assert.Equal("Yes", cells[12]);
             Assert.Equal(headers.Length, cells.Length);
+
+            session.Get("/Registrations/Export.aspx?submissionIds=0");
+            Assert.Equal("application/vnd.ms-excel", session.ContentType);
+            Assert.Equal("Notes", Regex.Matches(session.Html, "<th>([^<]*)</th>").Cast<Match>().Last().Groups[1].Value);
         }
 
         [Fact]

@@ -17,10 +17,10 @@ namespace CourseRegistration.Tests
             session.Get("/Users/List.aspx");
             session.Click("lbAddUser");
             Assert.Equal("/Users/Edit.aspx", session.Path);
-            session.PostBack(new Dictionary<string, string> { { "tbFirstName", "Ada" }, { "tbLastName", lastName }, { "tbLogin", login }, { "btnSave", "Save" } });
+            session.PostBack(new Dictionary<string, string> { { "tbFirstName", "Ada & Bo" }, { "tbLastName", lastName }, { "tbLogin", login }, { "btnSave", "Save" } });
             Assert.Equal("/Users/List.aspx", session.Path);
             User user = Db.Run(command => User.FetchByLogin(command, login));
-            Assert.Contains(lastName + ", Ada", session.Html);
+            Assert.Contains(lastName + ", Ada &amp; Bo", session.Html);
 
             session.Get("/Users/Edit.aspx?userId=" + user.Id);
             Assert.Contains("value=\"" + login + "\"", session.Html);

@@ -119,7 +119,7 @@ namespace CourseRegistration.Forms.Partials
 				}
 				var fuField = new FileUpload();
 				fuField.ID = "Field" + ViewModel.Fields[0].Id;
-				fuField.Style.Add("width", ViewModel.Fields[0].Properties.Width.ToString());
+				fuField.Style.Add("width", ViewModel.Fields[0].Properties.Width.ToString() + "px");
 				phField.Controls.Add(fuField);
 			}
 			if (Page.IsPostBack)

@@ -48,7 +48,7 @@ namespace CourseRegistration.Forms.Partials
 			ltrTableHead.Text = "<tr>";
 			foreach (var column in ViewModel.Properties.Columns)
 			{
-				ltrTableHead.Text += string.Format("<th>{0}</th>", column.Title);
+				ltrTableHead.Text += string.Format("<th>{0}</th>", HttpUtility.HtmlEncode(column.Title));
 			}
 			ltrTableHead.Text += "</tr>";
 
