@@ -88,7 +88,8 @@ namespace CourseRegistration.Tests
         public void RenderPagesAnswerForEveryType()
         {
             HttpClient client = new HttpClient();
-            foreach (JToken block in JArray.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NineBlocks.json"))))
+            JArray blocks = JArray.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NineBlocks.json")));
+            foreach (JToken block in blocks)
             {
                 FormUrlEncodedContent content = new FormUrlEncodedContent(new Dictionary<string, string> { { "formObject", block.ToString() } });
                 string view = client.PostAsync(WebSession.Site + "/Forms/RenderObject.aspx", content).Result.Content.ReadAsStringAsync().Result;
@@ -98,7 +99,7 @@ namespace CourseRegistration.Tests
                 Assert.Contains(text == null ? "id=\"show-on-voucher\" type=\"checkbox\"" : WebUtility.HtmlEncode(text), settings);
             }
 
-            JToken table = JArray.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NineBlocks.json")))[5];
+            JToken table = blocks[5];
             table["properties"]["columns"][1]["title"] = "Age <i>years</i>";
             FormUrlEncodedContent tableContent = new FormUrlEncodedContent(new Dictionary<string, string> { { "formObject", table.ToString() } });
             Assert.Contains("<th>Age &lt;i&gt;years&lt;/i&gt;</th>", client.PostAsync(WebSession.Site + "/Forms/RenderObject.aspx", tableContent).Result.Content.ReadAsStringAsync().Result);
