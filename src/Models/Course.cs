@@ -93,7 +93,7 @@ namespace CourseRegistration.Models
         public static Course FetchById(SqlCommand command, int id)
         {
             // Stays null when no row matches, so callers must check for null.
-            var cource = (Course)null;
+            Course course = null;
 
             var sql = new StringBuilder();
             sql.Append("SELECT ");
@@ -120,11 +120,11 @@ namespace CourseRegistration.Models
                 // database returns decides the FormId.
                 if (reader.Read())
                 {
-                    cource = PopulateCourseWithData(reader);
+                    course = PopulateCourseWithData(reader);
                 }
             }
 
-            return cource;
+            return course;
         }
 
         /// <summary>
