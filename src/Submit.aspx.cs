@@ -64,7 +64,6 @@ namespace CourseRegistration
             this.phFormObjects.Controls.Clear();
             foreach (IFormObject formObject in this.form.FormObjects)
             {
-                Type type = FormObjectHelper.GetFormObjectTypeFromString(formObject.ObjectType);
                 Control control = this.LoadControl(string.Format("~/Forms/Partials/{0}View.ascx", formObject.ObjectType));
 
                 if (!showAsVoucher)

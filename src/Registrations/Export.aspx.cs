@@ -131,10 +131,6 @@ namespace CourseRegistration.Registrations
                     {
                         for (int j = 0; j < cols; j++)
                         {
-                            // Table fields are stored row by row, so cell (i, j) is at i * cols +
-                            // j; with 3 columns, row 2 column 1 is index 3. In the header loop the
-                            // value is computed but not used.
-                            int index = (i * cols) + j;
                             htw.RenderBeginTag(HtmlTextWriterTag.Th);
                             htw.WriteEncodedText(String.Format("Row {0}: {1}", i + 1, tableObject.Properties.Columns[j].Title));
                             htw.RenderEndTag();

@@ -61,8 +61,6 @@ namespace CourseRegistration.Registrations
 				phFormObjects.Controls.Add(pnlFormObjectCol);
 				foreach (IFormObject formObject in form.FormObjects)
 				{
-					Type controlType = FormObjectHelper.GetFormObjectTypeFromString(formObject.ObjectType);
-					
 					Control ucFormObjectView = LoadControl(string.Format("~/Forms/Partials/{0}View.ascx", formObject.ObjectType));
 					((FormObjectViewBase)ucFormObjectView).Mode = FormObjectMode.View;
 					((IFormObjectView)ucFormObjectView).SetFormObject(formObject);

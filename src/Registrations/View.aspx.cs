@@ -76,7 +76,6 @@ namespace CourseRegistration.Registrations
 
             foreach (IFormObject formObject in form.FormObjects)
             {
-                Type objectType = FormObjectHelper.GetFormObjectTypeFromString(formObject.ObjectType);
                 FormObjectViewBase ucView = (FormObjectViewBase)LoadControl(string.Format("~/Forms/Partials/{0}View.ascx", formObject.ObjectType));
                 ucView.Mode = FormObjectMode.View;
                 ((IFormObjectView)ucView).SetFormObject(formObject);
