@@ -65,17 +65,17 @@ namespace CourseRegistration.Registrations
             }
 
             // load the current submission
-            using (SqlConnection conn1 = new SqlConnection(DbHelper.ConnectionString()))
+            using (SqlConnection conn = new SqlConnection(DbHelper.ConnectionString()))
             {
-                conn1.Open();
+                conn.Open();
 
-                using (SqlCommand cmd1 = new SqlCommand(string.Empty, conn1))
+                using (SqlCommand cmd = new SqlCommand(string.Empty, conn))
                 {
-                    submission = Submission.FetchById(cmd1, submissionId.Value);
-                    cmd1.Parameters.Clear();
+                    submission = Submission.FetchById(cmd, submissionId.Value);
+                    cmd.Parameters.Clear();
 
-                    form = Models.Form.FetchById(cmd1, submission.FormId.Value);
-                    cmd1.Parameters.Clear();
+                    form = Models.Form.FetchById(cmd, submission.FormId.Value);
+                    cmd.Parameters.Clear();
 
                     if (!this.Page.IsPostBack)
                     {
@@ -105,7 +105,6 @@ namespace CourseRegistration.Registrations
             // add the form object controls
             foreach (var formObject in form.FormObjects)
             {
-                var objType = FormObjectHelper.GetFormObjectTypeFromString(formObject.ObjectType);
                 var objCtrl = LoadControl("~/Forms/Partials/" + formObject.ObjectType + "View.ascx");
                 ((FormObjectViewBase)objCtrl).Mode = FormObjectMode.Edit;
                 ((IFormObjectView)objCtrl).SetFormObject(formObject);
@@ -158,12 +157,12 @@ namespace CourseRegistration.Registrations
             submission.SubmittedValues = submittedValues;
 
             // create/update the submission
-            using (SqlConnection conn1 = new SqlConnection(DbHelper.ConnectionString()))
+            using (SqlConnection conn = new SqlConnection(DbHelper.ConnectionString()))
             {
-                conn1.Open();
-                using (SqlCommand cmd1 = new SqlCommand(string.Empty, conn1))
+                conn.Open();
+                using (SqlCommand cmd = new SqlCommand(string.Empty, conn))
                 {
-                    submission.Save(cmd1);
+                    submission.Save(cmd);
                 }
             }
 

@@ -111,8 +111,8 @@ namespace CourseRegistration.Forms.Partials
                 // validate the object
                 if (this.Mode == FormObjectMode.Edit && ViewModel.Properties.Required)
                 {
-                    var txt = (DropDownList)phField.Controls[0];
-                    if (string.IsNullOrEmpty(txt.SelectedValue))
+                    var ddl = (DropDownList)phField.Controls[0];
+                    if (string.IsNullOrEmpty(ddl.SelectedValue))
                     {
                         this.IsValid = false;
                         this.CssClasses.Add("object-box-invalid");
