@@ -65,7 +65,7 @@ namespace CourseRegistration.Helpers
                 {
                     byte[] buffer = new byte[1024];
                     int bytesRead = 0;
-                    while ((bytesRead = fileContents.Read(buffer, 0, 1024)) > 0)
+                    while ((bytesRead = fileContents.Read(buffer, 0, buffer.Length)) > 0)
                     {
                         fileStream.Write(buffer, 0, bytesRead);
                     }

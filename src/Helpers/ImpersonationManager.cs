@@ -47,7 +47,7 @@ namespace CourseRegistration.Helpers
     /// </summary>
     public Impersonator(string domain, string login, string password, LogonSessionType sessionType)
     {
-      IntPtr logonToken = new System.IntPtr(0);
+      IntPtr logonToken = IntPtr.Zero;
       try
       {
         bool returnValue = LogonUser(login, domain, password, sessionType, LogonProvider.Default, ref logonToken);

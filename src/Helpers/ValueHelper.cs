@@ -41,7 +41,7 @@ namespace CourseRegistration.Helpers
         {
             if (value.HasValue)
             {
-                if (value.GetValueOrDefault() && value != null)
+                if (value.Value)
                 {
                     return "1";
                 }

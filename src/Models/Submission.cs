@@ -658,7 +658,7 @@ namespace CourseRegistration.Models
                 // Every value row gets the submission's own FormId rather than the value's FormId
                 // property. FetchAllForForm and DeleteAllForForm depend on this, because they
                 // select and delete values by FormId.
-                sql.Append("    @objectId" + counter + ", @formId" + ", ");
+                sql.Append("    @objectId" + counter + ", @formId, ");
                 sql.Append("    @intValue" + counter + ", ");
                 sql.Append("    @stringValue" + counter + ", ");
                 sql.Append("    @boolValue" + counter + ", ");
