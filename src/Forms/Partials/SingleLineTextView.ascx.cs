@@ -66,9 +66,9 @@ namespace CourseRegistration.Forms.Partials
             if (this.Mode == FormObjectMode.Build)
             {
                 string markup = this.ViewModel.Fields[0].FormBuilderMarkup();
-                Literal label = new Literal();
-                label.Text = markup;
-                this.phField.Controls.Add(label);
+                Literal ltrMarkup = new Literal();
+                ltrMarkup.Text = markup;
+                this.phField.Controls.Add(ltrMarkup);
             }
             else if (this.Mode == FormObjectMode.View)
             {
